@@ -139,6 +139,10 @@ public class Controller : MonoBehaviour
     private static void FinishLoad()
     {
         loaded = true;
+        if (!Ads.main.ShowInterstitial(main.OnIterstitialClose))
+        {
+            main.OnIterstitialClose();
+        }
     }
     private IEnumerator CheckExtra()
     {

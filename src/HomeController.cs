@@ -16,8 +16,8 @@ public class HomeController : MonoBehaviour {
 
     void Update() {        
         // Quits only if WaitLoading.Cancel() is false and PopupController.Escape() returns
-        // Error.None; the short-circuit skips popups while a wait is cancelled.
-        if (Input.GetKeyDown(KeyCode.Escape) && !WaitLoading.Cancel() && PopupController.Escape() == Error.None) {
+        // PopupName.none; the short-circuit skips popups while a wait is cancelled.
+        if (Input.GetKeyDown(KeyCode.Escape) && !WaitLoading.Cancel() && PopupController.Escape() == PopupName.none) {
             Application.Quit();
         }
     }

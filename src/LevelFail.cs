@@ -20,7 +20,7 @@ public class LevelFail : MonoBehaviour
         PopupController.ActivePopupShowNextTarget();
         PopupController.ClearStack();
         yield return new WaitForSeconds(2.0f);
-        SceneManager.LoadScene("Gameplay");
+        SceneManager.LoadScene("GamePlay");
         PopupController.Escape();
     }
 

@@ -200,7 +200,7 @@ public class MatrixSpots : MonoBehaviour {
 			}
 		}
 	
-		clound = new bool[LengthX,LengthY];
+		clound = map.clound ? new bool[LengthX,LengthY] : null;
 		// Each hard item is given a target column. The draw from 0 to numberColumn is then pushed
 		// right past every all-space column at or before it, so it lands on a playable column
 		// index.
@@ -355,6 +355,9 @@ public class MatrixSpots : MonoBehaviour {
 								unitScore += addScore;
 							}
 							addScore = (float_0);
+							if (clound != null) {
+								GameController.main.NoDotMove ();
+							}
 						}
 
 						if (spawLineDot) {
@@ -1742,8 +1745,8 @@ public class MatrixSpots : MonoBehaviour {
 							}
 						}
 						//right
-						if (check && x < LengthX - int_0) {
-							if (clound [x + int_0, y] == true) {
+						if (check && x < LengthX - int_1) {
+							if (clound [x + int_1, y] == true) {
 								countCalImageSpot++;
 								check = false;
 							}

@@ -41,7 +41,7 @@ public class PopupButton : MonoBehaviour
         if (GameObjectBundle.map == null)
             SceneManager.LoadScene("MapChoose" + Controller.themesName);
         else
-            SceneManager.LoadScene("Gameplay");
+            SceneManager.LoadScene("GamePlay");
 
         PopupController.Escape();
     }
