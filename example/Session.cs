@@ -241,8 +241,10 @@ public static class Session
         {
             Collect(root.transform, all);
         }
-        IEnumerable<string> popups = all.Where(g => g.activeInHierarchy && g.GetComponent<EscapeController>() != null).Select(g => g.name);
+        IEnumerable<string> popups = all.Where(g => g.activeInHierarchy && g.GetComponent<EscapeController>() != null).Select(g => g.name.Replace("(Clone)", ""));
         s.AppendLine("popups: " + string.Join(", ", popups));
+        DataController data = DataController.main;
+        s.AppendLine(string.Format("data: diamonds {0}, lives {1}, boosters {2} {3} {4} {5}, spins {6}", data.diamond, data.live, data.item1, data.item2, data.item3, data.item4, data.luckyWheel));
         foreach (GameObject go in all.Where(g => g.activeInHierarchy))
         {
             Text text = go.GetComponent<Text>();
