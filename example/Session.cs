@@ -50,7 +50,6 @@ public static class Session
         {
             entry.Key.SetValue(null, entry.Value is Array array ? array.Clone() : entry.Value);
         }
-        UnityEngine.Purchasing.UnityPurchasing.Reset();
         Firebase.Analytics.FirebaseAnalytics.events.Clear();
         AndroidJavaObject.Reset();
         Ads.main = null;

@@ -282,8 +282,8 @@ public class DataController : MonoBehaviour
             {
                 liveTime = 0;
             }
-            lastTimeUpdateLive = Time.time;
         }
+        lastTimeUpdateLive = Time.time;
     }
     public void SaveLive()
     {

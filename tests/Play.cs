@@ -19,6 +19,7 @@ public sealed class Play : IDisposable
     public Play(int seed = 1)
     {
         prefs = Path.Combine(Path.GetTempPath(), "dots-" + Guid.NewGuid().ToString("N") + ".txt");
+        UnityEngine.Purchasing.UnityPurchasing.Reset();
         Restart(seed);
     }
 
@@ -33,7 +34,7 @@ public sealed class Play : IDisposable
     }
 
     /// <summary>
-    /// Quits and starts the game again on the same saved data.
+    /// Quits and starts the game again on the same saved data and store.
     /// </summary>
     public void Restart(int seed = 1)
     {
