@@ -317,7 +317,7 @@ public static class Scenes
 
         PopupController popups = Popups(canvas);
         CommonPopups(popups);
-        Popup(popups, PopupName.QuitLevel, "Quit this level?");
+        Popup(popups, PopupName.QuitLevel, "Quit this level?").GetComponent<EscapeController>().escapeEvent.AddListener(() => GameController.main.spots.Resume());
         PopupSetting pause = Popup(popups, PopupName.Pause, "Pause").AddComponent<PopupSetting>();
         pause.imageSound = Add<Image>(pause.gameObject, "SoundSwitch");
         pause.imageMusic = Add<Image>(pause.gameObject, "MusicSwitch");

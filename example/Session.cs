@@ -150,7 +150,8 @@ public static class Session
             Settle();
             return "";
         }
-        foreach (Component component in go.GetComponents<Component>())
+        // A popup's own button comes before the back-stack Escape that every popup carries.
+        foreach (Component component in go.GetComponents<Component>().OrderBy(c => c is EscapeController))
         {
             MethodInfo info = component.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
                 .FirstOrDefault(m => m.Name == method && m.GetParameters().Length == (arg == null ? 0 : 1));

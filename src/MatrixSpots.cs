@@ -1300,6 +1300,7 @@ public class MatrixSpots : MonoBehaviour {
 						clound [x, y] = false;
 						cages [x, y].crash = true;
 						isStatic [x,y] = false;
+						countCloud--;
 					}
 				}
 			}

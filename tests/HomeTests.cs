@@ -12,19 +12,6 @@ public class HomeTests
     /// <summary>
     /// Drags the longest chain on the board until the win popup shows.
     /// </summary>
-    private static void WinLevel(Play play)
-    {
-        for (int move = 0; move < 20 && !play.Show().Contains("popups: Win"); move++)
-        {
-            string chain = null;
-            for (int length = 9; length >= 3 && chain == null; length--)
-            {
-                chain = Play.Chain(length);
-            }
-            play.Do("drag " + chain, "wait 3");
-        }
-    }
-
     private static AudioSource[] Audio()
     {
         return Controller.main.GetComponents<AudioSource>();
@@ -59,7 +46,8 @@ public class HomeTests
         {
             play.Do("wait 11", "press Home FreeGem", "wait 1.1", "press LuckyWheelPopup SetActive true", "press LuckyWheelPopup FreeSpin", "wait 4.1");
             play.OpenLevel(1);
-            WinLevel(play);
+            play.Win();
+            play.WaitForWinPopup();
             string best = DataController.main.GetHighScore(1);
             play.Do("press Win GotoMap", "tap Level2");
             play.Restart();

@@ -74,9 +74,10 @@ public sealed class Play : IDisposable
     }
 
     /// <summary>
-    /// A drag of that many touching dots of one colour on the board ("x,y x,y ..."), or null.
+    /// A drag of that many touching dots of one colour that the filter accepts (any colour
+    /// without one) on the board ("x,y x,y ..."), or null.
     /// </summary>
-    public static string Chain(int length)
+    public static string Chain(int length, Func<Spot, bool> colour = null)
     {
         MatrixSpots m = Board;
         for (int x = 0; x < m.LengthX; x++)
@@ -84,13 +85,44 @@ public sealed class Play : IDisposable
             for (int y = 0; y < m.LengthY; y++)
             {
                 List<(int x, int y)> path = new List<(int x, int y)>();
-                if (Walk(m, x, y, length, path))
+                if ((colour == null || colour(m.spots[x, y])) && Walk(m, x, y, length, path))
                 {
                     return string.Join(" ", path.Select(p => p.x + "," + p.y));
                 }
             }
         }
         return null;
+    }
+
+    /// <summary>
+    /// Drags the longest chains of the level's goal colours until its goals are met.
+    /// </summary>
+    public void Win()
+    {
+        Spot[] goals = GameObjectBundle.map.targetSpot;
+        for (int i = 0; i < 30 && !Board.IsWin(); i++)
+        {
+            string chain = null;
+            for (int length = 6; chain == null && length >= 3; length--)
+            {
+                chain = Chain(length, spot => goals.Contains(spot));
+            }
+            Do("wait 1", "drag " + (chain ?? Chain(3)));
+        }
+        Assert.True(Board.IsWin());
+    }
+
+    /// <summary>
+    /// Lets the end bonus run until the win popup shows; returns the screen then.
+    /// </summary>
+    public string WaitForWinPopup()
+    {
+        string show = "";
+        for (int i = 0; i < 100 && !show.Contains("popups: Win"); i++)
+        {
+            show = Do("wait 0.2", "show");
+        }
+        return show;
     }
 
     private static bool Walk(MatrixSpots m, int x, int y, int length, List<(int x, int y)> path)
