@@ -97,6 +97,10 @@ public static class Session
         {
             return "error: " + e.InnerException.Message;
         }
+        catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException)
+        {
+            return "bad argument: " + e.Message;
+        }
     }
 
     /// <summary>
