@@ -233,7 +233,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isActiveAndEnabled { get { return m_Enabled && owner != null && owner.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -244,7 +243,6 @@ namespace UnityEngine
 
 		/// <summary>Runs the routine to its first yield at once; the frame loop resumes it.</summary>
 		public Coroutine StartCoroutine(IEnumerator routine) { return Player.StartCoroutine(this, routine); }
-		public void StopCoroutine(Coroutine routine) { Player.StopCoroutine(routine); }
 		public void StopAllCoroutines() { Player.StopAllCoroutines(this); }
 
 		public static void print(object message) { Debug.Log(message); }

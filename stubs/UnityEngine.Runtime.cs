@@ -15,8 +15,6 @@ namespace UnityEngine
 		/// <summary>Game time: 0.02 s more each Player.Step.</summary>
 		public static float time { get; internal set; }
 		public static float deltaTime { get { return Player.FrameTime; } }
-		public static float fixedDeltaTime { get { return Player.FrameTime; } }
-		public static int frameCount { get { return Player.frame; } }
 	}
 
 	public static class Screen
@@ -86,7 +84,6 @@ namespace UnityEngine
 	{
 		static string Text(object message) { return message == null ? "Null" : message.ToString(); }
 		public static void Log(object message) { Player.Write(Text(message)); }
-		public static void LogWarning(object message) { Player.Write("Warning: " + Text(message)); }
 		public static void LogError(object message) { Player.Write("Error: " + Text(message)); }
 		public static void LogException(Exception exception) { Player.Write("Exception: " + exception); }
 	}
@@ -191,8 +188,6 @@ namespace UnityEngine
 		public static void SetFloat(string key, float value) { Data[key] = value; Write(); }
 		public static void SetString(string key, string value) { Data[key] = value ?? ""; Write(); }
 
-		public static void DeleteKey(string key) { if (Data.Remove(key)) Write(); }
-		public static void DeleteAll() { Data.Clear(); Write(); }
 		public static void Save() { }
 	}
 
@@ -208,7 +203,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static T Load<T>(string path) where T : Object { return Load(path) as T; }
 	}
 
 	public enum RuntimePlatform { OSXPlayer = 1, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }

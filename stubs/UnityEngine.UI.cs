@@ -32,8 +32,6 @@ namespace UnityEngine.UI
 
 	public class Button : Selectable
 	{
-		public class ButtonClickedEvent : UnityEvent { }
-		public ButtonClickedEvent onClick = new ButtonClickedEvent();
 	}
 }
 
@@ -73,8 +71,6 @@ namespace UnityEngine.Events
 		readonly List<UnityAction> calls = new List<UnityAction>();
 
 		public void AddListener(UnityAction call) { calls.Add(call); }
-		public void RemoveListener(UnityAction call) { calls.Remove(call); }
-		public void RemoveAllListeners() { calls.Clear(); }
 		public void Invoke()
 		{
 			foreach (UnityAction call in calls.ToArray()) call();
