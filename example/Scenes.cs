@@ -204,15 +204,24 @@ public static class Scenes
     }
 
     /// <summary>
-    /// The lucky-wheel popup: a Home panel that a button switches on; the back key closes it.
+    /// A Home panel that stands inactive until a button switches it on; the back key closes it.
     /// </summary>
-    private static void LuckyWheelPanel(GameObject canvas)
+    private static GameObject Panel(GameObject canvas, string name)
     {
-        GameObject panel = Obj("LuckyWheelPopup", canvas);
+        GameObject panel = Obj(name, canvas);
         panel.SetActive(false);
         EscapeController escape = panel.AddComponent<EscapeController>();
         escape.isPopup = true;
         escape.isDeactive = true;
+        return panel;
+    }
+
+    /// <summary>
+    /// The lucky-wheel popup.
+    /// </summary>
+    private static void LuckyWheelPanel(GameObject canvas)
+    {
+        GameObject panel = Panel(canvas, "LuckyWheelPopup");
         PopupLuckyWheel popup = panel.AddComponent<PopupLuckyWheel>();
         popup.luckyWheel = Add<LuckyWheel>(panel, "Wheel");
         popup.popupCorver = Add<RawImage>(panel, "Cover");
@@ -227,11 +236,7 @@ public static class Scenes
 
     private static void RatePanel(GameObject canvas)
     {
-        GameObject panel = Obj("RatePopup", canvas);
-        panel.SetActive(false);
-        EscapeController escape = panel.AddComponent<EscapeController>();
-        escape.isPopup = true;
-        escape.isDeactive = true;
+        GameObject panel = Panel(canvas, "RatePopup");
         Rate rate = panel.AddComponent<Rate>();
         rate.RateBtn = Add<Button>(panel, "RateButton");
         rate.starTxt = Txt(panel, "Stars");
