@@ -229,7 +229,7 @@ public static class Scenes
         popup.imageReceive = Add<Image>(popup.popupReceive, "PrizeImage");
         popup.numberReceiver = Txt(popup.popupReceive, "PrizeNumber");
         popup.spritesReceiver = Sprites("receive_", "diamond", "bomb", "bolt", "cut", "thunder");
-        popup.buttonSpin = new[] { Obj("FreeSpin", panel), Obj("VideoSpin", panel) };
+        popup.buttonSpin = new[] { Obj("FreeSpin", panel), Obj("Spin", panel) };
         popup.textFreeSpin = Txt(popup.buttonSpin[0], "FreeSpinText");
         Txt(popup.buttonSpin[1], "VideoSpinText", "Spin by video");
     }

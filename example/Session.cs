@@ -154,6 +154,14 @@ public static class Session
             Settle();
             return "";
         }
+        for (int i = 0; i < go.transform.childCount; i++)
+        {
+            GameObject child = go.transform.GetChild(i).gameObject;
+            if (child.name == method && !child.activeSelf)
+            {
+                return method + " is hidden";
+            }
+        }
         // A popup's own button comes before the back-stack Escape that every popup carries.
         foreach (Component component in go.GetComponents<Component>().OrderBy(c => c is EscapeController))
         {
@@ -234,7 +242,8 @@ public static class Session
     }
 
     /// <summary>
-    /// What the screen holds: the scene, open popups, visible texts and, on a level, the board.
+    /// What the screen holds: the scene, open popups, saved counts and settings, the map's level
+    /// buttons, a gift, the win stars, visible texts and, on a level, the board.
     /// </summary>
     public static string Show()
     {
@@ -248,7 +257,24 @@ public static class Session
         IEnumerable<string> popups = all.Where(g => g.activeInHierarchy && g.GetComponent<EscapeController>() != null).Select(g => g.name.Replace("(Clone)", ""));
         s.AppendLine("popups: " + string.Join(", ", popups));
         DataController data = DataController.main;
-        s.AppendLine(string.Format("data: diamonds {0}, lives {1}, boosters {2} {3} {4} {5}, spins {6}", data.diamond, data.live, data.item1, data.item2, data.item3, data.item4, data.luckyWheel));
+        int track = Array.FindIndex(Controller.main.GetComponents<AudioSource>(), 0, 3, a => a.isPlaying);
+        s.AppendLine(string.Format("data: diamonds {0}, lives {1}, boosters {2} {3} {4} {5}, spins {6}, sound {7}, music {8}, track {9}", data.diamond, data.live, data.item1, data.item2, data.item3, data.item4, data.luckyWheel,
+            PopupSetting.CheckSound() ? "on" : "off", PopupSetting.CheckMusic() ? "on" : "off", track < 0 ? "none" : track.ToString()));
+        if (MapController.main != null)
+        {
+            foreach (ButtonOnCamera button in MapController.main.buttons)
+            {
+                s.AppendLine(button.name + ": " + (button.onClick == null ? "locked" : button.stars.Count(star => star.enabled) + " stars"));
+            }
+        }
+        if (all.Any(g => g.activeInHierarchy && g.GetComponent<GifController>() != null))
+        {
+            s.AppendLine("gift: press Gift OnClick");
+        }
+        if (PopupButton.main != null)
+        {
+            s.AppendLine("win stars: " + PopupButton.main.imgStars.Count(image => image.color == Color.white));
+        }
         foreach (GameObject go in all.Where(g => g.activeInHierarchy))
         {
             Text text = go.GetComponent<Text>();
@@ -266,8 +292,8 @@ public static class Session
 
     /// <summary>
     /// One row a line, top row first. Each cell: colour (B G P R W Y, 1 and 2 for hard items,
-    /// . for a space, o for an empty cell), then | or - for a line dot, then # cage, an ice
-    /// number or ~ cloud.
+    /// . for a space, o for an empty cell), then | or - for a line dot or * for a dot raised by
+    /// the hint or a pick, then # cage, an ice number or ~ cloud.
     /// </summary>
     public static string Board()
     {
@@ -289,7 +315,8 @@ public static class Session
         const string letters = ".BGPRWYo12";
         char colour = letters[(int)m.spots[x, y]];
         Dot dot = m.dots[x, y];
-        char line = dot != null && dot.gameObject.activeInHierarchy && dot.isLineDot ? (dot.isLineDotVertical ? '|' : '-') : ' ';
+        bool shown = dot != null && dot.gameObject.activeInHierarchy;
+        char line = shown && dot.isLineDot ? (dot.isLineDotVertical ? '|' : '-') : shown && dot.transform.localScale.x > dot.dotEffect.rootScale.x ? '*' : ' ';
         char block = ' ';
         Cage cage = m.cages != null ? m.cages[x, y] : null;
         if (m.clound != null && m.clound[x, y]) block = '~';

@@ -184,6 +184,7 @@ public class BoardTests
                 play.Do("wait 0.02");
             }
             Assert.InRange(frames, 10, 99);
+            Assert.Contains("*", Session.Board());
         }
     }
 

@@ -129,7 +129,7 @@ public class HomeTests
             Assert.Equal(0, Audio()[3].playCount);
             Assert.DoesNotContain(Audio().Take(3), a => a.isPlaying);
             play.Do("press GameController Setting", "press Pause SwitchMusic");
-            Assert.True(Audio()[2].isPlaying);
+            Assert.Contains("sound off, music on, track 2", play.Show());
             play.Do("press Pause SwitchMusic");
             Assert.DoesNotContain(Audio().Take(3), a => a.isPlaying);
         }
@@ -164,6 +164,7 @@ public class HomeTests
             play.Do("press LuckyWheelPopup FreeSpin", "press LuckyWheelPopup Spin");
             string spinning = play.Show();
             Assert.Contains("spins 0", spinning);
+            Assert.Equal("FreeSpin is hidden", play.Do("press LuckyWheelPopup FreeSpin"));
             Assert.Contains("VideoSpinText: Spin by video", spinning);
             Assert.Contains("Toast: Prize wheel is wheeling", spinning);
             play.Do("wait 4.1");
@@ -211,7 +212,8 @@ public class HomeTests
         {
             play.Do("wait 119.9");
             Assert.Null(Session.Find("Gift"));
-            play.Do("wait 0.2", "press Gift OnClick", "press Gift OnClick");
+            Assert.Contains("gift: press Gift OnClick", play.Do("wait 0.2", "show"));
+            play.Do("press Gift OnClick", "press Gift OnClick");
             string opened = play.Show();
             Assert.Contains("diamonds 4,", opened);
             Assert.Contains("Text: Gift opened", opened);

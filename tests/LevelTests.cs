@@ -50,20 +50,15 @@ public class LevelTests
         return show.Split('\n').First(line => line.StartsWith("popups:")).Substring(7).Trim();
     }
 
-    private static int LitStars(string level)
-    {
-        return Session.Find(level).GetComponent<ButtonOnCamera>().stars.Count(star => star.enabled);
-    }
-
     [Fact]
     public void Job04_MapChoice()
     {
         using (Play play = Saved("320", ("liveTime", 0f)))
         {
-            play.Do("wait 11", "press Home OnButtonPlay");
-            Assert.Equal(new[] { 3, 2, 0 }, new[] { LitStars("Level1"), LitStars("Level2"), LitStars("Level3") });
+            string show = play.Do("wait 11", "press Home OnButtonPlay", "show");
+            Assert.Contains(string.Join(Environment.NewLine, "Level1: 3 stars", "Level2: 2 stars", "Level3: 0 stars", "Level4: locked"), show);
 
-            string show = play.Do("tap Level1", "show");
+            show = play.Do("tap Level1", "show");
             Assert.Contains("scene: MapChooseOcean", show);
             Assert.Equal("OutOfLive", OpenPopups(show));
             Assert.Matches("NextLife: 19:4\\d", show);
@@ -141,7 +136,7 @@ public class LevelTests
             Assert.Contains("WinScore: " + score, show);
             Assert.Contains("BestScore: " + score, show);
             Assert.Contains("Level: LEVEL 1", show);
-            Assert.Equal(3, PopupButton.main.imgStars.Count(image => image.color == Color.white));
+            Assert.Contains("win stars: 3", show);
             Assert.Equal("30", PlayerPrefs.GetString("map"));
             Assert.Equal(score + ",0", PlayerPrefs.GetString("highscore"));
             Assert.DoesNotContain(Player.Log, line => line.Contains("interstitial shown"));
