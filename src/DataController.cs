@@ -85,11 +85,12 @@ public class DataController : MonoBehaviour
             PlayerPrefs.SetInt("item4", 3);
             item4 = 3;
         }
-        // On later runs live is never read back here; liveTime holds the pending time plus
-        // live×unitTime, but that saved total is loaded as-is into liveTime.
+        // The saved liveTime holds the pending time plus live×unitTime (SaveLive); both are read back.
         if (PlayerPrefs.HasKey("liveTime"))
         {
             liveTime = PlayerPrefs.GetFloat("liveTime");
+            live = (int)liveTime / unitTime;
+            liveTime -= live * unitTime;
         }
         else
         {
@@ -271,11 +272,10 @@ public class DataController : MonoBehaviour
             liveTime += Time.time - lastTimeUpdateLive;
             // For example liveTime 2500 with unit 1200 gives 2 lives, and 100 s carries over.
             int quantity = (int)liveTime / unitTime;
-            live += quantity;
+            live = Mathf.Min(live + quantity, 5);
             if (live < 5)
             {
-                // Leftover time is kept only while below the cap; reaching the cap discards it,
-                // and live may go above 5.
+                // Leftover time is kept only while below the cap; reaching the cap discards it.
                 liveTime -= (quantity * unitTime);
             }
             else

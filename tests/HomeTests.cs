@@ -82,13 +82,24 @@ public class HomeTests
         {
             play.OpenLevel(1);
             play.Restart();
-            Assert.DoesNotContain("lives 5", play.Show());
+            Assert.Contains("lives 4,", play.Show());
+            play.Do("wait 2500", "press Home OnButtonPlay");
+            Assert.Contains("lives 5,", play.Show());
             PlayerPrefs.SetString("lastTimeQuitGame", DateTime.Now.AddSeconds(-1300).ToString());
             play.Restart();
+            play.Do("press Home OnButtonPlay");
             Assert.Contains("lives 5,", play.Show());
             PlayerPrefs.SetString("lastTimeQuitGame", DateTime.Now.AddDays(-1).ToString());
             play.Restart();
             Assert.Contains("lives 5, boosters 3 3 3 3, spins 2", play.Show());
+            // Bought lives above five are kept, on the same day and the next.
+            PlayerPrefs.SetFloat("liveTime", 7 * 1200);
+            PlayerPrefs.SetString("lastTimeQuitGame", DateTime.Now.ToString());
+            play.Restart();
+            Assert.Contains("lives 7,", play.Show());
+            PlayerPrefs.SetString("lastTimeQuitGame", DateTime.Now.AddDays(-1).ToString());
+            play.Restart();
+            Assert.Contains("lives 7, boosters 3 3 3 3, spins 2", play.Show());
             if (DateTime.Now.Day > 1)
             {
                 Assert.Contains("Game_active_per_day", FirebaseAnalytics.events);
