@@ -509,7 +509,7 @@ public class MatrixSpots : MonoBehaviour {
 			}
 			// historyFind is reset because the board is about to change, and cages are marked so
 			// that each ice cell takes only one hit per clear.
-			if (cage == null) {
+			if (ice == null) {
 				for (x = int_0; x < LengthX; x++) {
 					for (y = int_0; y < LengthY; y++) {
 						historyFind[x, y] = false;

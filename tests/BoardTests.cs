@@ -137,6 +137,12 @@ public class BoardTests
             Assert.Equal(new[] { false, true, false }, new[] { m.ice[3, 2], m.ice[3, 3], m.ice[3, 4] });
             Assert.Contains("IceNumber: 1", show);
             Assert.DoesNotContain("IceNumber: 3", show);
+            // A level with ice and no cage grid: a line blast still hits the ice.
+            m.cage = null;
+            Paint("---PP--", "----P--");
+            LineDot(3, 6, true);
+            play.Do("drag 4,5 4,6 3,6");
+            Assert.False(m.ice[3, 3]);
         }
     }
 
