@@ -617,7 +617,7 @@ public class MatrixSpots : MonoBehaviour {
 				//check wood pannel
 				if (woodPannel != null) {
 					//left pannel
-					if (positionsX [x] - byte_1 > byte_0) {
+					if (positionsX [x] > byte_0) {
 						if (woodPannel[positionsX [x] - byte_1, positionsY [x]]) {
 							woodPannel [positionsX [x] - byte_1, positionsY [x]] = false;
 							isStatic [positionsX [x] - byte_1, positionsY [x]] = false;
@@ -625,7 +625,7 @@ public class MatrixSpots : MonoBehaviour {
 						}
 					}
 					//right pannel
-					if (positionsX [x] + byte_2 < LengthX) {
+					if (positionsX [x] + byte_1 < LengthX) {
 						if (woodPannel[positionsX [x] + byte_1, positionsY [x]]) {
 							woodPannel [positionsX [x] + byte_1, positionsY [x]] = false;
 							isStatic [positionsX [x] + byte_1, positionsY [x]] = false;
@@ -633,7 +633,7 @@ public class MatrixSpots : MonoBehaviour {
 						}
 					}
 					//top pannel
-					if (positionsY [x] - byte_1 > byte_0) {
+					if (positionsY [x] > byte_0) {
 						if (woodPannel[positionsX [x], positionsY [x] - byte_1]) {
 							woodPannel [positionsX [x], positionsY [x] - byte_1] = false;
 							isStatic [positionsX [x], positionsY [x] - byte_1] = false;
@@ -641,7 +641,7 @@ public class MatrixSpots : MonoBehaviour {
 						}
 					}
 					//bottom pannel
-					if (positionsY [x] + byte_2 < LengthY) {
+					if (positionsY [x] + byte_1 < LengthY) {
 						if (woodPannel[positionsX [x], positionsY [x] + byte_1]) {
 							woodPannel [positionsX [x], positionsY [x] + byte_1] = false;
 							isStatic [positionsX [x], positionsY [x] + byte_1] = false;
@@ -731,7 +731,7 @@ public class MatrixSpots : MonoBehaviour {
 
 	/// <summary>
 	/// Fires a horizontal blast on every row through the middle column. When a row's middle is
-	/// empty, the nearest dot left, then right, is used, and the method returns without scoring.
+	/// empty, the nearest dot left, else right, is used.
 	/// </summary>
 	public void ClearAll()
 	{
@@ -740,16 +740,17 @@ public class MatrixSpots : MonoBehaviour {
 			if (dots [x, y]) {
 				ClearExtraLine (x, y, false, true);
 			} else {
-				for (int l = x - int_1; l >= int_0; l--) {
+				bool fired = false;
+				for (int l = x - int_1; l >= int_0 && !fired; l--) {
 					if (dots [l, y]) {
 						ClearExtraLine (l, y, false, true);
-						return;
+						fired = true;
 					}
 				}
-				for (int l = x + int_1; l < LengthX; l++) {
+				for (int l = x + int_1; l < LengthX && !fired; l++) {
 					if (dots [l, y]) {
 						ClearExtraLine (l, y, false, true);
-						return;
+						fired = true;
 					}
 				}
 			}
