@@ -125,11 +125,11 @@ public class EscapeController : MonoBehaviour
     }
     public static void EscapeCurrent ()
     {
-        // Searches from the top so the most recent entry closes first, and the slot is cleared
-        // after Escape runs.
+        // Searches from the top so the most recent entry still shown closes first, and the slot
+        // is cleared after Escape runs.
         for(int i = escapeObjects.Length -1; i>= 0;i--)
         {
-            if (escapeObjects[i])
+            if (escapeObjects[i] && escapeObjects[i].gameObject.activeInHierarchy)
             {
                 escapeObjects[i].Escape();
                 escapeObjects[i] = null;
