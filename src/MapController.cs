@@ -75,10 +75,9 @@ public class MapController : MonoBehaviour
     }
 
     /// <summary>
-    /// A reward video gives one life. Also called from the game scene after this one is gone, so
-    /// it uses no field of this object.
+    /// A reward video gives one life. Also called from the game scene, where this one is gone.
     /// </summary>
-    public void WachVideo()
+    public static void WachVideo()
     {
         Controller.ShowRewardVideo(RewardLive);
     }

@@ -18,7 +18,7 @@ public class PopupOutOfLife : MonoBehaviour
 
     public void WatchVideo()
     {
-        MapController.main.WachVideo();
+        MapController.WachVideo();
     }
 
     public void BuyFullLive()
