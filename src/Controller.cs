@@ -23,10 +23,10 @@ public class Controller : MonoBehaviour
     private static bool loaded;
     public static Vector2 picker;
     /// <summary>
-    /// Field initialiser reads the screen size once, so later resolution or orientation changes are
-    /// not reflected in picker.
+    /// Start reads the screen size once, so later resolution or orientation changes are not
+    /// reflected in picker.
     /// </summary>
-    private Vector3 screenHalfSize = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+    private Vector3 screenHalfSize;
     private float scalePicker;
     public Purchaser IAP;
     private AudioSource[] audios;
@@ -44,13 +44,13 @@ public class Controller : MonoBehaviour
     #region MonoBehavior
     private void Start()
     {
-        // A duplicate from reloading the scene destroys itself, but the code below still runs on
-        // it before the destroy takes effect.
+        // A duplicate from reloading the scene destroys itself and stops here.
         if (main)
         {
             if (main != this)
             {
                 Destroy(gameObject);
+                return;
             }
         }
         else
@@ -63,6 +63,7 @@ public class Controller : MonoBehaviour
             // World units per pixel; Update multiplies pixel offsets from the screen centre by it
             // to get world positions.
             scalePicker = Camera.main.orthographicSize * 2 / Screen.height;
+            screenHalfSize = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
             // Audio sources in component order: 0 to 2 are music tracks, 3 to 15 are sound
             // effects, so the order on the object must not change.
             audios = GetComponents<AudioSource>();
