@@ -37,9 +37,7 @@ public class BackGroundGameplayController : MonoBehaviour
         Camera.main.backgroundColor = ColorController.main.gamePlayBackgroundColors[seriBackground];
         imgTopBar.color = imgBottomBar.color = ColorController.main.gamePlayBarColors[seriBackground];
         imgTargetBar.sprite = Controller.main.spriteGamePlayTargetBar[seriBackground];
-        // The score bar takes its sprite from the target-bar array too, so both bars always show
-        // the same sprite.
-        imgScoreBar.sprite = Controller.main.spriteGamePlayTargetBar[seriBackground];
+        imgScoreBar.sprite = Controller.main.spriteGamePlayCoreBar[seriBackground];
         goBackGround = Instantiate(Controller.main.rendersBackground[seriBackground]);
     }
 }

@@ -410,7 +410,7 @@ public class BoardTests
             ColorController colours = ColorController.main;
             Assert.Equal(colours.gamePlayBackgroundColors[5], Camera.main.backgroundColor);
             Assert.Equal(colours.gamePlayBarColors[5], Session.Find("TopBar").GetComponent<RawImage>().color);
-            Assert.Equal("target_bar_5", Session.Find("ScoreBar").GetComponent<Image>().sprite.name);
+            Assert.Equal("core_bar_5", Session.Find("ScoreBar").GetComponent<Image>().sprite.name);
             Paint("------", "------", "------", "------", "------", "R-----");
             play.Do("drag 0,0");
             Assert.Equal(colours.dotNatureColors[3], colours.ringMaterial.color);
