@@ -315,6 +315,10 @@ public class GameController : MonoBehaviour
 					// cage already placed on the same cell.
 					if (map.ice != null && map.ice[x, y])
 					{
+						if (cages[x, y])
+						{
+							UnityEngine.Object.Destroy(cages[x, y].gameObject);
+						}
 						gameObject = UnityEngine.Object.Instantiate(cagePrefab, dots[x, y].transform.localPosition, base.transform.localRotation, tableTfm);
 						gameObject.transform.localScale = dots[x, y].transform.localScale;
 						cages[x, y] = gameObject.GetComponent<Cage>();
