@@ -197,14 +197,14 @@ public class GameController : MonoBehaviour
 		// cage and ice goals, or both.
 		if (map.targetCage > 0 || map.targetIce > 0)
 		{
-			target.SetTarget((int)map.targetCage, (int)map.targetIce);
+			target.SetTarget(map.targetCage, map.targetIce);
 		}
 		target.SetHardTarget(map.hardItem1, map.hardItem2);
 		target.SoftTarget();
 		// scoresOfStar needs at least three entries, one threshold for each star.
 		target.SetTargetStar(map.scoresOfStar[0], map.scoresOfStar[1], map.scoresOfStar[2]);
 		target.get3Star = map.targetGet3Star;
-		base.gameObject.AddComponent<MatrixSpots>();
+		gameObject.AddComponent<MatrixSpots>();
 		spots = GetComponent<MatrixSpots>();
 		spots.Create(map);
 		// Scales the board height to the screen's aspect against a 780 by 1280 reference. On a
@@ -212,10 +212,10 @@ public class GameController : MonoBehaviour
 		float height = 780f / (1280f / Screen.height * Screen.width) * 3f;
 		matrixTransform = new MatrixTransform(spots.LengthX, spots.LengthY, 1f, 3f, height, 0.343f);
 		lineConnectPrefab.transform.localScale = new Vector2(matrixTransform.scale, 1f);
-		base.transform.localScale = new Vector2(matrixTransform.scale, matrixTransform.scale);
+		transform.localScale = new Vector2(matrixTransform.scale, matrixTransform.scale);
 		// Camera height also follows the aspect: 1280 / 720 * 3.6 = 6.4 on a 720x1280 screen.
-		Camera.main.orthographicSize = (float)Screen.height / (float)Screen.width * 3.6f;
-		cloudPrefab.transform.localScale = base.transform.localScale;
+		Camera.main.orthographicSize = (float)Screen.height / Screen.width * 3.6f;
+		cloudPrefab.transform.localScale = transform.localScale;
 		Cage.force = matrixTransform.distance * 0.01f;
 		dots = new Dot[spots.LengthX, spots.LengthY];
 		cages = new Cage[spots.LengthX, spots.LengthY];
@@ -230,28 +230,28 @@ public class GameController : MonoBehaviour
 			{
 				if (spots.spots[x, y] != 0)
 				{
-					GameObject gameObject;
+					GameObject go;
 					if (map.wood != null && map.wood[x, y])
 					{
 						// Wood cells get a cage and a dot that is turned off. The dot still goes
 						// on the clear list, but it gets no position, sprite or colour here.
-						gameObject = UnityEngine.Object.Instantiate(woodPrefab, matrixTransform.SetPosition(x, y), base.transform.localRotation, tableTfm);
-						gameObject.transform.localScale = new Vector2(matrixTransform.scale, matrixTransform.scale);
-						cages[x, y] = gameObject.GetComponent<Cage>();
-						gameObject = UnityEngine.Object.Instantiate(spotPrefab, matrixTransform.SetPosition(x, y), base.transform.localRotation, tableTfm);
-						gameObject.transform.localScale = new Vector2(matrixTransform.scale, matrixTransform.scale);
-						gameObject.SetActive(value: false);
-						dots[x, y] = gameObject.GetComponent<Dot>();
+						go = Instantiate(woodPrefab, matrixTransform.SetPosition(x, y), transform.localRotation, tableTfm);
+						go.transform.localScale = new Vector2(matrixTransform.scale, matrixTransform.scale);
+						cages[x, y] = go.GetComponent<Cage>();
+						go = Instantiate(spotPrefab, matrixTransform.SetPosition(x, y), transform.localRotation, tableTfm);
+						go.transform.localScale = new Vector2(matrixTransform.scale, matrixTransform.scale);
+						go.SetActive(false);
+						dots[x, y] = go.GetComponent<Dot>();
 						spots.clearDots[spots.countClearDot++] = dots[x, y];
 						continue;
 					}
-					gameObject = UnityEngine.Object.Instantiate(tablePrefab, matrixTransform.SetPosition(x, y), base.transform.localRotation, tableTfm);
-					gameObject.transform.localScale = new Vector2(matrixTransform.scale, matrixTransform.scale);
-					spots.renderInsideBoxs[x, y] = gameObject.GetComponent<Box>().render;
-					gameObject = UnityEngine.Object.Instantiate(spotPrefab, matrixTransform.SetPosition(x, y), base.transform.localRotation, tableTfm);
-					gameObject.transform.localScale = new Vector2(matrixTransform.scale, matrixTransform.scale);
-					dots[x, y] = gameObject.GetComponent<Dot>();
-					dots[x, y].dotEffect.rootScale = gameObject.transform.localScale;
+					go = Instantiate(tablePrefab, matrixTransform.SetPosition(x, y), transform.localRotation, tableTfm);
+					go.transform.localScale = new Vector2(matrixTransform.scale, matrixTransform.scale);
+					spots.renderInsideBoxs[x, y] = go.GetComponent<Box>().render;
+					go = Instantiate(spotPrefab, matrixTransform.SetPosition(x, y), transform.localRotation, tableTfm);
+					go.transform.localScale = new Vector2(matrixTransform.scale, matrixTransform.scale);
+					dots[x, y] = go.GetComponent<Dot>();
+					dots[x, y].dotEffect.rootScale = go.transform.localScale;
 					dots[x, y].positionX = (byte)x;
 					dots[x, y].positionY = (byte)y;
 					dots[x, y].serialSpot = spots.GetSerialSpot(spots.spots[x, y]);
@@ -306,9 +306,9 @@ public class GameController : MonoBehaviour
 					}
 					if (map.cage != null && map.cage[x, y])
 					{
-						gameObject = UnityEngine.Object.Instantiate(cagePrefab, dots[x, y].transform.localPosition, base.transform.localRotation, tableTfm);
-						gameObject.transform.localScale = dots[x, y].transform.localScale;
-						cages[x, y] = gameObject.GetComponent<Cage>();
+						go = Instantiate(cagePrefab, dots[x, y].transform.localPosition, transform.localRotation, tableTfm);
+						go.transform.localScale = dots[x, y].transform.localScale;
+						cages[x, y] = go.GetComponent<Cage>();
 					}
 					// Ice values are taken from numberIce in scan order, column by column and
 					// bottom to top. numberIce needs one entry for each ice cell. Ice replaces any
@@ -317,11 +317,11 @@ public class GameController : MonoBehaviour
 					{
 						if (cages[x, y])
 						{
-							UnityEngine.Object.Destroy(cages[x, y].gameObject);
+							Destroy(cages[x, y].gameObject);
 						}
-						gameObject = UnityEngine.Object.Instantiate(cagePrefab, dots[x, y].transform.localPosition, base.transform.localRotation, tableTfm);
-						gameObject.transform.localScale = dots[x, y].transform.localScale;
-						cages[x, y] = gameObject.GetComponent<Cage>();
+						go = Instantiate(cagePrefab, dots[x, y].transform.localPosition, transform.localRotation, tableTfm);
+						go.transform.localScale = dots[x, y].transform.localScale;
+						cages[x, y] = go.GetComponent<Cage>();
 						cages[x, y].SetIce(map.numberIce[iceIndex++]);
 					}
 				}
@@ -329,8 +329,8 @@ public class GameController : MonoBehaviour
 				{
 					// An empty cell with a playable cell both above and below gets an invisible
 					// box whose child renderer fills the gap.
-					bool hasSpotBefore;
-					bool hasSpotAfter = (hasSpotBefore = false);
+					bool hasSpotBefore = false;
+					bool hasSpotAfter = false;
 					for (int i = y + 1; i < spots.LengthY; i++)
 					{
 						if (spots.spots[x, i] != 0)
@@ -349,10 +349,10 @@ public class GameController : MonoBehaviour
 					}
 					if (hasSpotAfter && hasSpotBefore)
 					{
-						GameObject gameObject = UnityEngine.Object.Instantiate(tablePrefab, matrixTransform.SetPosition(x, y), base.transform.localRotation, tableTfm);
-						gameObject.transform.localScale = new Vector2(matrixTransform.scale, matrixTransform.scale);
-						gameObject.GetComponent<SpriteRenderer>().enabled = false;
-						spots.renderInsideBoxs[x, y] = gameObject.GetComponentInChildren<SpriteRenderer>();
+						GameObject go = Instantiate(tablePrefab, matrixTransform.SetPosition(x, y), transform.localRotation, tableTfm);
+						go.transform.localScale = new Vector2(matrixTransform.scale, matrixTransform.scale);
+						go.GetComponent<SpriteRenderer>().enabled = false;
+						spots.renderInsideBoxs[x, y] = go.GetComponentInChildren<SpriteRenderer>();
 					}
 				}
 			}
@@ -369,15 +369,15 @@ public class GameController : MonoBehaviour
 		Controller.main.SoundSpotTouch();
 		if (isRainbow)
 		{
-			circle[pointerCircle] = UnityEngine.Object.Instantiate(circleRainbowPrefab, hostTfm);
+			circle[pointerCircle] = Instantiate(circleRainbowPrefab, hostTfm);
 		}
 		else
 		{
-			circle[pointerCircle] = UnityEngine.Object.Instantiate(circlePrefab, hostTfm);
+			circle[pointerCircle] = Instantiate(circlePrefab, hostTfm);
 		}
 		if (pointerCircle > 0)
 		{
-			lineConnect[pointerCircle - 1] = UnityEngine.Object.Instantiate(lineConnectPrefab);
+			lineConnect[pointerCircle - 1] = Instantiate(lineConnectPrefab);
 			Handle.ConnectTwoPoint(lineConnect[pointerCircle - 1], lineConnect[pointerCircle - 1].GetComponent<SpriteRenderer>(), circle[pointerCircle].transform.parent.localPosition, circle[pointerCircle - 1].transform.parent.localPosition);
 		}
 		pointerCircle++;
@@ -389,10 +389,10 @@ public class GameController : MonoBehaviour
 		// first ring has no line.
 		while (pointerCircle > 0)
 		{
-			UnityEngine.Object.Destroy(circle[--pointerCircle]);
+			Destroy(circle[--pointerCircle]);
 			if (pointerCircle > 0)
 			{
-				UnityEngine.Object.Destroy(lineConnect[pointerCircle - 1]);
+				Destroy(lineConnect[pointerCircle - 1]);
 			}
 		}
 	}
@@ -402,14 +402,13 @@ public class GameController : MonoBehaviour
 	/// </summary>
 	public void DeleteChoose()
 	{
-		UnityEngine.Object.Destroy(circle[--pointerCircle]);
-		UnityEngine.Object.Destroy(lineConnect[pointerCircle - 1]);
+		Destroy(circle[--pointerCircle]);
+		Destroy(lineConnect[pointerCircle - 1]);
 	}
 
 	public void SpawDotRainbow(Vector2 beginPosition, Dot target, bool showRainbow)
 	{
-		GameObject obj = UnityEngine.Object.Instantiate(dotRainbowPrefab);
-		obj.GetComponent<CircleRainbow>().Begin(beginPosition, target, 50, matrixTransform.scale, showRainbow);
+		Instantiate(dotRainbowPrefab).GetComponent<CircleRainbow>().Begin(beginPosition, target, 50, matrixTransform.scale, showRainbow);
 		// Marks the target dot right away, so it counts as taken before the rainbow animation
 		// reaches it.
 		target.orderLineDot = true;
@@ -417,20 +416,20 @@ public class GameController : MonoBehaviour
 
 	public void SpawCloud(int positionX, int positionY)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(cloudPrefab);
-		gameObject.transform.localPosition = matrixTransform.GetPosition(positionX, positionY);
+		GameObject go = Instantiate(cloudPrefab);
+		go.transform.localPosition = matrixTransform.GetPosition(positionX, positionY);
 		// The cloud takes the cage slot, so that cell is handled like any other cage from then on.
-		cages[positionX, positionY] = gameObject.GetComponent<Cage>();
+		cages[positionX, positionY] = go.GetComponent<Cage>();
 	}
 
 	public void LineDotExplosive(Vector2 position, bool vertical)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(lineDotExplosivePrefab);
-		gameObject.transform.localPosition = position;
-		gameObject.transform.localScale = new Vector2(matrixTransform.scale, matrixTransform.scale);
+		GameObject go = Instantiate(lineDotExplosivePrefab);
+		go.transform.localPosition = position;
+		go.transform.localScale = new Vector2(matrixTransform.scale, matrixTransform.scale);
 		if (vertical)
 		{
-			gameObject.transform.Rotate(0f, 0f, 90f);
+			go.transform.Rotate(0f, 0f, 90f);
 		}
 	}
 
@@ -453,7 +452,7 @@ public class GameController : MonoBehaviour
 			moveSupportItem[0].enabled = true;
 			zoomSupportItem[0].enabled = true;
 			supports[0].color = new Vector4(0.4f, 0.4f, 0.4f, 1f);
-			Reverse1(0);
+			ReverseOthers(0);
 			spots.pickMode = 1;
 		}
 		else
@@ -476,7 +475,7 @@ public class GameController : MonoBehaviour
 			moveSupportItem[1].enabled = true;
 			zoomSupportItem[1].enabled = true;
 			supports[1].color = new Vector4(0.4f, 0.4f, 0.4f, 1f);
-			Reverse1(1);
+			ReverseOthers(1);
 			spots.pickMode = 2;
 		}
 		else
@@ -499,7 +498,7 @@ public class GameController : MonoBehaviour
 			moveSupportItem[2].enabled = true;
 			zoomSupportItem[2].enabled = true;
 			supports[2].color = new Vector4(0.4f, 0.4f, 0.4f, 1f);
-			Reverse1(2);
+			ReverseOthers(2);
 			spots.pickMode = 3;
 		}
 		else
@@ -522,7 +521,7 @@ public class GameController : MonoBehaviour
 			moveSupportItem[3].enabled = true;
 			zoomSupportItem[3].enabled = true;
 			supports[3].color = new Vector4(0.4f, 0.4f, 0.4f, 1f);
-			Reverse1(3);
+			ReverseOthers(3);
 			spots.pickMode = 4;
 		}
 		else
@@ -534,7 +533,7 @@ public class GameController : MonoBehaviour
 	/// <summary>
 	/// Lowers and restores every raised booster except the one at index except.
 	/// </summary>
-	private void Reverse1(byte except)
+	private void ReverseOthers(byte except)
 	{
 		for (int i = 0; i < supports.Length; i++)
 		{
@@ -647,36 +646,31 @@ public class GameController : MonoBehaviour
 	private void ShowPopupFinish()
 	{
 		char currentStar = target.GetCurrentStar();
-		Vector4 vector = new Vector4(0f, 0f, 0f, 1f);
-		Vector4 one = Vector4.one;
 		PopupController.ActivePopupWin();
 		// The first n star images are lit and the rest are dimmed. Any value other than '0' to '3'
 		// leaves the images unchanged.
 		switch (currentStar)
 		{
 			case '0':
-			{
-				Image[] array = PopupButton.main.imgStars;
-				foreach (Image image in array)
+				foreach (Image image in PopupButton.main.imgStars)
 				{
-					image.color = vector;
+					image.color = Color.black;
 				}
 				break;
-			}
 			case '1':
-				PopupButton.main.imgStars[0].color = one;
-				PopupButton.main.imgStars[1].color = vector;
-				PopupButton.main.imgStars[2].color = vector;
+				PopupButton.main.imgStars[0].color = Vector4.one;
+				PopupButton.main.imgStars[1].color = Color.black;
+				PopupButton.main.imgStars[2].color = Color.black;
 				break;
 			case '2':
-				PopupButton.main.imgStars[0].color = one;
-				PopupButton.main.imgStars[1].color = one;
-				PopupButton.main.imgStars[2].color = vector;
+				PopupButton.main.imgStars[0].color = Vector4.one;
+				PopupButton.main.imgStars[1].color = Vector4.one;
+				PopupButton.main.imgStars[2].color = Color.black;
 				break;
 			case '3':
-				PopupButton.main.imgStars[0].color = one;
-				PopupButton.main.imgStars[1].color = one;
-				PopupButton.main.imgStars[2].color = one;
+				PopupButton.main.imgStars[0].color = Vector4.one;
+				PopupButton.main.imgStars[1].color = Vector4.one;
+				PopupButton.main.imgStars[2].color = Vector4.one;
 				break;
 		}
 		PopupButton.main.textWinScore.text = target.GetScore().ToString();
