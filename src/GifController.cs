@@ -30,7 +30,7 @@ public class GifController : MonoBehaviour
 
 	public void OnDisappear()
 	{
-		UnityEngine.Object.Destroy(base.gameObject);
+		Destroy(gameObject);
 	}
 
 	/// <summary>
@@ -42,7 +42,7 @@ public class GifController : MonoBehaviour
 		if (giftActive)
 		{
 			giftActive = false;
-			switch (UnityEngine.Random.Range(0, 3))
+			switch (Random.Range(0, 3))
 			{
 				case 0:
 					Controller.ShowRewardVideo(DataController.main.AddTwoDiamonds);
