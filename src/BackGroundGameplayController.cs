@@ -10,8 +10,6 @@ public class BackGroundGameplayController : MonoBehaviour
     public Image imgSupportItemBar;
     private void Start()
     {
-        GameObject goBackGround = null;
-
         int seriBackground = 0;
 
         // Index 0 is the fallback when the theme name matches none of the cases, so every colour,
@@ -38,6 +36,6 @@ public class BackGroundGameplayController : MonoBehaviour
         imgTopBar.color = imgBottomBar.color = ColorController.main.gamePlayBarColors[seriBackground];
         imgTargetBar.sprite = Controller.main.spriteGamePlayTargetBar[seriBackground];
         imgScoreBar.sprite = Controller.main.spriteGamePlayCoreBar[seriBackground];
-        goBackGround = Instantiate(Controller.main.rendersBackground[seriBackground]);
+        Instantiate(Controller.main.rendersBackground[seriBackground]);
     }
 }

@@ -32,17 +32,16 @@ public class CameraController : MonoBehaviour
     }
     public void SetSize()
     {
-        float a;
         if (setByWidth)
         {
-            height = a = SetWidthCamera(size);
-            Camera.main.orthographicSize = a;
+            height = SetWidthCamera(size);
+            Camera.main.orthographicSize = height;
             width = size;
         }
         else
         {
-            height = a = size;
-            Camera.main.orthographicSize = a;
+            height = size;
+            Camera.main.orthographicSize = height;
             width = Camera.main.orthographicSize * Screen.width / Screen.height;
         }
 
@@ -63,12 +62,12 @@ public class CameraController : MonoBehaviour
             {
                 if (setTfmByWidth[i])
                 {
-                    scale.x = scale.y = a = scaleX;
+                    scale.x = scale.y = scaleX;
                     tfms[i].transform.localScale = scale;
                 }
                 else
                 {
-                    scale.x = scale.y = a = scaleY;
+                    scale.x = scale.y = scaleY;
                     tfms[i].transform.localScale = scale;
                 }
             }

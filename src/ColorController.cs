@@ -83,7 +83,6 @@ public class ColorController : MonoBehaviour
     public void SetCurrentColor(Color[] colors)
     {
         currentDotColors = colors;
-            return;
     }
     public void SetColorMaterials() {
            // colorMaterials must not be longer than currentDotColors, or the loop indexes past its

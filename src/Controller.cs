@@ -166,7 +166,7 @@ public class Controller : MonoBehaviour
             {
                 yield return new WaitForSeconds(time); 
             }
-            GameObject go = Instantiate(giftPrefab);
+            Instantiate(giftPrefab);
         }
     }
     private static void OpenHomeScene()
@@ -335,7 +335,7 @@ public class Controller : MonoBehaviour
     }
     public static void LoadingCanvas(Event todo)
     {
-        GameObject go = Instantiate(main.loadingPrefab);
+        Instantiate(main.loadingPrefab);
         WaitLoading.todo = todo;
         Ads.main.SetEventCancelLoadReward(WaitLoading.Escape);
     }

@@ -44,12 +44,12 @@ public class HomeController : MonoBehaviour {
     }
 
     public void FreeGem() {
-        if (Ads.main.ShowRewardBasedVideo(new EventAds(DataController.main.AddOneDiamond))) {
+        if (Ads.main.ShowRewardBasedVideo(DataController.main.AddOneDiamond)) {
             Analitics.SendEvent("Free_gem");
             Analitics.SendEvent("Home_free_gem");
         } else {
             // If the video can't show, FreeGem is passed back for a retry.
-            WaitLoading.ReshowRewardVideo(new Event(this.FreeGem));
+            WaitLoading.ReshowRewardVideo(FreeGem);
         }
     }
 }
