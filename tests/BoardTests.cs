@@ -50,7 +50,7 @@ public class BoardTests
     }
 
     [Fact]
-    public void Job06_Chains()
+    public void Chains()
     {
         using (Play play = new Play())
         {
@@ -170,7 +170,7 @@ public class BoardTests
     }
 
     [Fact]
-    public void Job07_BoardUpkeep()
+    public void BoardUpkeep()
     {
         using (Play play = new Play())
         {
@@ -224,7 +224,7 @@ public class BoardTests
     }
 
     [Fact]
-    public void Job08_Boosters()
+    public void Boosters()
     {
         using (Play play = new Play())
         {
@@ -346,7 +346,7 @@ public class BoardTests
     }
 
     [Fact]
-    public void Job16_LevelFiles()
+    public void LevelFiles_SaveAndLoad()
     {
         string data = Path.Combine(Path.GetTempPath(), "dots-" + Guid.NewGuid().ToString("N"));
         string maps = Path.Combine(data, "Resources", "Maps");
@@ -379,7 +379,7 @@ public class BoardTests
     }
 
     [Fact]
-    public void Job17_LineBlastEffect()
+    public void LineBlastEffect()
     {
         using (Play play = new Play())
         {
@@ -402,7 +402,7 @@ public class BoardTests
     }
 
     [Fact]
-    public void Job17_ThemesAndColours()
+    public void ThemesAndColours()
     {
         using (Play play = new Play())
         {
@@ -428,7 +428,7 @@ public class BoardTests
     }
 
     [Fact]
-    public void Job17_CameraAndTabletScaling()
+    public void CameraAndTabletScaling()
     {
         using (Play play = new Play())
         {
@@ -445,7 +445,7 @@ public class BoardTests
     }
 
     [Fact]
-    public void Job17_SoundsAndMusic()
+    public void SoundsAndMusic()
     {
         using (Play play = new Play())
         {
@@ -465,7 +465,7 @@ public class BoardTests
     }
 
     [Fact]
-    public void Job17_BackStack()
+    public void BackStack()
     {
         using (Play play = new Play())
         {
@@ -480,7 +480,7 @@ public class BoardTests
     }
 
     [Fact]
-    public void Job17_TestOscillate()
+    public void TestOscillate()
     {
         using (Play play = new Play())
         {

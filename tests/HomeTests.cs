@@ -18,7 +18,7 @@ public class HomeTests
     }
 
     [Fact]
-    public void Job01_Start()
+    public void Start()
     {
         using (Play play = new Play())
         {
@@ -40,7 +40,7 @@ public class HomeTests
     }
 
     [Fact]
-    public void Job02_SavedProgressAcrossRestarts()
+    public void SavedProgressAcrossRestarts()
     {
         using (Play play = new Play())
         {
@@ -108,7 +108,7 @@ public class HomeTests
     }
 
     [Fact]
-    public void Job03_HomeButtons()
+    public void HomeButtons()
     {
         using (Play play = new Play())
         {
@@ -166,7 +166,7 @@ public class HomeTests
     }
 
     [Fact]
-    public void Job12_LuckyWheel()
+    public void LuckyWheel()
     {
         using (Play play = new Play())
         {
@@ -217,7 +217,7 @@ public class HomeTests
     }
 
     [Fact]
-    public void Job13_GiftBox()
+    public void GiftBox()
     {
         using (Play play = new Play(5))
         {
@@ -255,7 +255,7 @@ public class HomeTests
     }
 
     [Fact]
-    public void Job14_Purchases()
+    public void Purchases()
     {
         using (Play play = new Play())
         {
@@ -289,7 +289,7 @@ public class HomeTests
     }
 
     [Fact]
-    public void Job15_RatePopup()
+    public void RatePopup()
     {
         using (Play play = new Play())
         {

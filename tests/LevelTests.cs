@@ -51,7 +51,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job04_MapChoice()
+    public void MapChoice()
     {
         using (Play play = Saved("320", ("liveTime", 0f)))
         {
@@ -80,7 +80,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job05_LevelStart()
+    public void LevelStart()
     {
         using (Play play = Saved("330"))
         {
@@ -109,7 +109,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job09_Win()
+    public void Win()
     {
         using (Play play = new Play())
         {
@@ -173,7 +173,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job10_Lose()
+    public void Lose_OutOfTimeContinueGiveUpAndRetry()
     {
         using (Play play = Saved("30"))
         {
@@ -216,7 +216,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void Job11_BackKeyAndPause()
+    public void BackKeyAndPause()
     {
         using (Play play = Saved("30"))
         {
